@@ -473,13 +473,13 @@ namespace IpaGlyph2DB
                     numTable = bret[0];  // * 行数流用
                     Read(bret, 0, numTable);
                     string gName = Encoding.ASCII.GetString(bret, 0, numTable);
-                    // Only names beginning with "mj" (any case) are recorded. The name position i
-                    // is used as the glyph index, which assumes names appear in glyph order.
+                    // Only names beginning with "mj" (any case) are recorded. The name at position i
+                    // belongs to glyph i, whose offset is loca[i].
                     if (gName.ToLower().IndexOf("mj") == 0)
                     {
                         long backup = this.Position;
                         // * locaの途中に移る。offpos は 2 or 4 にしている。
-                        Seek(locaLoc + ((i + 1) * offpos), SeekOrigin.Begin);
+                        Seek(locaLoc + (i * offpos), SeekOrigin.Begin);
                         Read(bret, 0, offpos);
                         numTable = Byte2Int(bret, offpos);
                         // A duplicate name makes Dictionary.Add throw and aborts initialisation.

@@ -1,0 +1,15 @@
+using System.Windows.Forms;
+
+namespace TorleVio.Dev.Common
+{
+    /// <summary>
+    /// メッセージボックス
+    /// </summary>
+    public class MsgBox
+    {
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        {
+            return MessageBox.Show(owner, text, caption, buttons, icon);
+        }
+    }
+}
