@@ -58,8 +58,9 @@ namespace KanjiiFinder {
 		/// </summary>
 		public void SetBusyuData(byte[] iImage, string iName) {
 			Line line = new Line { Label = "部首", Value = iName };
-			using (MemoryStream ms = new MemoryStream(iImage)) {
-				line.Image = new Bitmap(Image.FromStream(ms));
+			using (MemoryStream ms = new MemoryStream(iImage))
+			using (Image image = Image.FromStream(ms)) {
+				line.Image = new Bitmap(image);
 			}
 			m_busyuLines.Add(line);
 			this.Items.Add(line);

@@ -54,6 +54,7 @@ namespace IpaGlyph2DB
                         gdata.Dispose();
                         count++;
                     }
+                    if (dt != null) { dt.Dispose(); }
                     dbu.ExecuteNonQuery("commit");
                     Console.WriteLine(count.ToString() + " glyphs stored.");
                 }
@@ -61,9 +62,9 @@ namespace IpaGlyph2DB
             return 0;
         }
 
-        private static void InsertGlyphRow(DBUtility dbu, string glyphName, int seq1, int seq2, string param)
+        private static void InsertGlyphRow(DBUtility iDbu, string iGlyphName, int iSeq1, int iSeq2, string iParams)
         {
-            dbu.ExecuteNonQuery("insert into glyph (glyphName, seq1, seq2, params) values (@p0, @p1, @p2, @p3)", glyphName, seq1, seq2, param);
+            iDbu.ExecuteNonQuery("insert into glyph (glyphName, seq1, seq2, params) values (@p0, @p1, @p2, @p3)", iGlyphName, iSeq1, iSeq2, iParams);
         }
     }
 }
