@@ -107,7 +107,7 @@ namespace Tests {
 		[InlineData(true)]
 		[InlineData(false)]
 		public void FindsSimilarCharacters(bool detail) {
-			KanjiiFinder.Properties.Settings.Default.isRuijiRefindDetail = detail;
+			KanjiiFinder.Properties.Settings.Default["isRuijiRefindDetail"] = detail;
 			FormDetails details = Open(ShowList(), 3);
 			Form found = NewForms(() => ((ToolStripSplitButton)Item(details, "toolStripSplitButton1")).PerformButtonClick()).Single();
 			if (detail) {
@@ -123,7 +123,7 @@ namespace Tests {
 		[InlineData(true)]
 		[InlineData(false)]
 		public void FindsCharactersWithTheSameReading(bool detail) {
-			KanjiiFinder.Properties.Settings.Default.isYomiRefindDetail = detail;
+			KanjiiFinder.Properties.Settings.Default["isYomiRefindDetail"] = detail;
 			FormDetails details = Open(ShowList(), 2);
 			Form[] opened = null;
 			string[] dialogs = Dialogs(() => opened = NewForms(() => Item(details, "yomiOnajiToolStripMenuItem").PerformClick()),

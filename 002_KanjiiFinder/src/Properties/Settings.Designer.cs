@@ -20,25 +20,19 @@ namespace KanjiiFinder.Properties {
 			}
 		}
 
-		[global::System.Configuration.UserScopedSettingAttribute()]
+		[global::System.Configuration.ApplicationScopedSettingAttribute()]
 		[global::System.Configuration.DefaultSettingValueAttribute("True")]
 		public bool isRuijiRefindDetail {
 			get {
 				return ((bool)(this["isRuijiRefindDetail"]));
 			}
-			set {
-				this["isRuijiRefindDetail"] = value;
-			}
 		}
 
-		[global::System.Configuration.UserScopedSettingAttribute()]
+		[global::System.Configuration.ApplicationScopedSettingAttribute()]
 		[global::System.Configuration.DefaultSettingValueAttribute("False")]
 		public bool isYomiRefindDetail {
 			get {
 				return ((bool)(this["isYomiRefindDetail"]));
-			}
-			set {
-				this["isYomiRefindDetail"] = value;
 			}
 		}
 	}
