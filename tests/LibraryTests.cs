@@ -27,6 +27,10 @@ namespace Tests {
 			Assert.Equal("EUDC.TTE", MelvavelUtility.GetNowEudcFile(ref count));
 			Assert.Equal(2, count);
 			Assert.Equal("EUDC.TTE", MelvavelUtility.GetNowEudcFile());
+			// With no font linked, the key is absent.
+			Registry.CurrentUser.DeleteSubKeyTree(@"EUDC\932");
+			Assert.Null(MelvavelUtility.GetNowEudcFile(ref count));
+			Assert.Equal(0, count);
 		}
 
 		[Fact]

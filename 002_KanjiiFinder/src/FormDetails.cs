@@ -655,6 +655,7 @@ namespace KanjiiFinder {
 					Cursor.Current = Cursors.WaitCursor;
 					selectTables = "inner join (select DISTINCT glyphName from yomi where " + dlg.YomiWhere;
 					selectTables += ") as ym on mj.glyphName = ym.glyphName ";
+					dlg.Dispose();
 					string selectString = "select count(*) as cnt from mojiinfo as mj " + selectTables;
 					rowCnt = m_dbu.GetRowCount(selectString);
 					// Glyph names are fetched only for the detail view. Otherwise glCollection
@@ -671,6 +672,7 @@ namespace KanjiiFinder {
 					} 
 					Cursor.Current = Cursors.Default;
 				} else {
+					dlg.Dispose();
 					return;
 				}
 			}

@@ -481,7 +481,8 @@ namespace IpaGlyph2DB
                         // * locaの途中に移る。offpos は 2 or 4 にしている。
                         Seek(locaLoc + (i * offpos), SeekOrigin.Begin);
                         Read(bret, 0, offpos);
-                        numTable = Byte2Int(bret, offpos);
+                        // The short format stores the offset divided by two.
+                        numTable = Byte2Int(bret, offpos) * ((offpos == 2) ? 2 : 1);
                         // A duplicate name makes Dictionary.Add throw and aborts initialisation.
                         m_GlyfTbl.Add(gName, (long)(numTable + glyfLoc));
                         // * Backup をもどす。
@@ -514,7 +515,7 @@ namespace IpaGlyph2DB
                 // * 移動して 外辺Xmin,Ymin,Xmax,Ymax　を取得する
                 Seek(kvp.Value, SeekOrigin.Begin);
                 Read(bret, 0, 2);
-                int contours = Byte2Int(bret, 2);
+                int contours = (short)Byte2Int(bret, 2);
                 // * 1以上。マイナスは化けているので涙。
                 if (contours > 0)
                 {
@@ -556,7 +557,7 @@ namespace IpaGlyph2DB
             Seek(m_GlyfTbl[ioData.gname], SeekOrigin.Begin);
             // * Count は定義点だが、グリフがMJスルー は常に　char値　しかないだけなので・・・
             Read(bret, 0, 2);
-            int contours = Byte2Int(bret, 2);
+            int contours = (short)Byte2Int(bret, 2);
             // * 複合コントロールの場合は想定内ではないので例外
             if (contours < 0)
             {

@@ -38,9 +38,9 @@ namespace TorleVio.Dev.Common
         public static string GetFontsFolderPath()
         {
             //フォントフォルダの場所を取得することができた！
-            System.Text.StringBuilder dir = new StringBuilder();
-            // Folder id 20 is passed as the shell folder identifier; the buffer is filled by the
-            // API and its contents are returned as they stand.
+            System.Text.StringBuilder dir = new StringBuilder(260);
+            // Folder id 20 is passed as the shell folder identifier; the buffer of MAX_PATH (260)
+            // characters is filled by the API and its contents are returned as they stand.
             Api.SHGetFolderPath(IntPtr.Zero, 20, IntPtr.Zero, 0, dir);
             return dir.ToString();
         }
@@ -51,9 +51,10 @@ namespace TorleVio.Dev.Common
         /// </summary>
         public static string GetNowEudcFile(ref int oSubKesCount)
         {
-            // OpenSubKey returns null when the key is absent, so ValueCount then throws; callers
-            // get no empty result for a missing key.
+            // OpenSubKey returns null when the key is absent: no font is linked, so the count is 0
+            // and the name null.
             RegistryKey rKey = Registry.CurrentUser.OpenSubKey(@"EUDC\932");
+            if (rKey == null) { oSubKesCount = 0; return null; }
             // The out count is the number of values under the key, not the number of subkeys.
             oSubKesCount = rKey.ValueCount;
             string rOriginNaem = (string)rKey.GetValue("SystemDefaultEUDCFont");
