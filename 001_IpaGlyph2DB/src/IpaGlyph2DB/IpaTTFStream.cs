@@ -447,7 +447,7 @@ namespace IpaGlyph2DB
                 // * 必要かどうかは別で収得しとこ。
                 Seek(6, SeekOrigin.Current);
                 Read(bret, 0, 2);
-                int offpos = ((ushort)Byte2Int(bret, 2) == 1) ? 4 : 2;
+                int offpos = (Byte2Int(bret, 2) == 1) ? 4 : 2;
 
                 // * Post へ移動（木は使わないが。１？）
                 Seek(postLoc, SeekOrigin.Begin);
@@ -484,7 +484,7 @@ namespace IpaGlyph2DB
                         // The short format stores the offset divided by two.
                         numTable = Byte2Int(bret, offpos) * ((offpos == 2) ? 2 : 1);
                         // A duplicate name makes Dictionary.Add throw and aborts initialisation.
-                        m_GlyfTbl.Add(gName, (long)(numTable + glyfLoc));
+                        m_GlyfTbl.Add(gName, numTable + glyfLoc);
                         // * Backup をもどす。
                         Seek(backup, SeekOrigin.Begin);
                     }
@@ -576,7 +576,7 @@ namespace IpaGlyph2DB
             ioData.bMax.X = (short)Byte2Int(bret, 2);
             Read(bret, 0, 2);
             ioData.bMax.Y = (short)Byte2Int(bret, 2);
-            // * グリ;フ共通のオフセット値の計算
+            // * グリフ共通のオフセット値の計算
             ioData.offset.Width = (m_maxGlyphSize.Width - (ioData.bMax.X - ioData.bMin.X)) / 2;
             ioData.offset.Height = (m_maxGlyphSize.Height - (ioData.bMax.Y - ioData.bMin.Y)) / 2;
 
@@ -587,7 +587,7 @@ namespace IpaGlyph2DB
             for (int i = 0; i < contours; i++)
             {
                 Read(bret, 0, 2);
-                endPointCoord[i] = Byte2Int(bret, 2); ;
+                endPointCoord[i] = Byte2Int(bret, 2);
                 // The last endPtsOfContours value plus one is the total point count.
                 ptsSize = endPointCoord[i] + 1;
                 // * グリフpathの定義
@@ -679,14 +679,13 @@ namespace IpaGlyph2DB
             bool isNowOncurve = true;				// * Path
             bool isBeforeOncurve = true;
             // * X,Y 値の保持（On-Curve）
-            PointF post_pt = new PointF(0, 0);
             PointF now_pt = new PointF(0, 0);
             // * Off-Curve用の保持
             PointF next_pt;
             PointF first_pt = new PointF(0, 0);
-            // * Con1,Cont2　座標値も Off-Curve である。
+            // * Cont1 座標値も Off-Curve である。
             PointF Cont1_pt = new PointF(0, 0);
-            PointF Cont2_pt = new PointF(0, 0);
+            PointF start_pt = new PointF(0, 0);
             PointF Plot_pt = new PointF(0, 0);
 
             countPtXs = 0;
@@ -698,15 +697,13 @@ namespace IpaGlyph2DB
                 // * x Only
                 if ((((flags[i] & 2) == 0) && ((flags[i] & 16) != 0)) == false)
                 {
-                    Plot_pt.X = (float)WkWPTbl[countPtXs++];
-                    post_pt.X = Plot_pt.X;
+                    Plot_pt.X = WkWPTbl[countPtXs++];
                 }
                 else { Plot_pt.X = 0f; }
                 // * Y Only
                 if ((((flags[i] & 4) == 0) && ((flags[i] & 32) != 0)) == false)
                 {
-                    Plot_pt.Y = (float)WKHPTbl[countPtYs++];
-                    post_pt.Y = Plot_pt.Y;
+                    Plot_pt.Y = WKHPTbl[countPtYs++];
                 }
                 else { Plot_pt.Y = 0f; }
                 // * 最初は吸着
@@ -719,7 +716,7 @@ namespace IpaGlyph2DB
 
 
                 // The first point of each contour must be on-curve; it opens the contour with
-                // START and is kept in Cont2_pt to close the contour.
+                // START and is kept in start_pt to close the contour.
                 if (isBeforeOncurve)
                 {
                     first_pt = now_pt;
@@ -755,12 +752,12 @@ namespace IpaGlyph2DB
                         next_pt = now_pt;
                         // Two consecutive off-curve points imply an on-curve midpoint between
                         // them, which ends this segment and starts the next.
-                        PointF tartpt = new PointF((Cont1_pt.X + next_pt.X) / 2, (Cont1_pt.Y + next_pt.Y) / 2);
+                        PointF midpt = new PointF((Cont1_pt.X + next_pt.X) / 2, (Cont1_pt.Y + next_pt.Y) / 2);
                         PointF localpt1 = new PointF(first_pt.X + 2 * (Cont1_pt.X - first_pt.X) / 3, first_pt.Y + 2 * (Cont1_pt.Y - first_pt.Y) / 3);
-                        PointF localpt2 = new PointF(Cont1_pt.X + 1 * (tartpt.X - Cont1_pt.X) / 3, Cont1_pt.Y + 1 * (tartpt.Y - Cont1_pt.Y) / 3);
-                        ioData.Contours[ptnum].Add(new PATH_DATA(PATH_DATA.MODE.BEZIER, localpt1, localpt2, tartpt));
+                        PointF localpt2 = new PointF(Cont1_pt.X + 1 * (midpt.X - Cont1_pt.X) / 3, Cont1_pt.Y + 1 * (midpt.Y - Cont1_pt.Y) / 3);
+                        ioData.Contours[ptnum].Add(new PATH_DATA(PATH_DATA.MODE.BEZIER, localpt1, localpt2, midpt));
                         Cont1_pt = next_pt;
-                        first_pt = tartpt;
+                        first_pt = midpt;
                     }
                 }
 
@@ -776,7 +773,7 @@ namespace IpaGlyph2DB
                             "開始点が端点「On-Curve」でない。"
                             );
                     }
-                    Cont2_pt = now_pt;
+                    start_pt = now_pt;
                     isBeforeOncurve = false;
                 }
                 // At a contour's last point the outline closes back to the starting point, as a
@@ -785,11 +782,11 @@ namespace IpaGlyph2DB
                 {
                     if (isNowOncurve)
                     {
-                        ioData.Contours[ptnum].Add(new PATH_DATA(PATH_DATA.MODE.LINE, Cont2_pt));
+                        ioData.Contours[ptnum].Add(new PATH_DATA(PATH_DATA.MODE.LINE, start_pt));
                     }
                     else
                     {
-                        next_pt = Cont2_pt;
+                        next_pt = start_pt;
                         PointF localpt1 = new PointF(first_pt.X + 2 * (Cont1_pt.X - first_pt.X) / 3, first_pt.Y + 2 * (Cont1_pt.Y - first_pt.Y) / 3);
                         PointF localpt2 = new PointF(Cont1_pt.X + 1 * (next_pt.X - Cont1_pt.X) / 3, Cont1_pt.Y + 1 * (next_pt.Y - Cont1_pt.Y) / 3);
                         ioData.Contours[ptnum].Add(new PATH_DATA(PATH_DATA.MODE.BEZIER, localpt1, localpt2, next_pt));
