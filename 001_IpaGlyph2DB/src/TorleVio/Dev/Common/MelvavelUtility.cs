@@ -26,7 +26,7 @@ namespace TorleVio.Dev.Common
                 // byte[] を　ushort値で扱うには、2equals で　×256 （＝　<<8　）して足す必要がある。
                 // ま、どうせ  0xE0**  から 0xFF**  の間になるだけなので、byte値の前後関係だけ判断すれば
                 // いいんだけどね^-^;
-                mSjiscode = (uint)(mbtGai[0] * (ushort)256 + mbtGai[1]);
+                mSjiscode = (uint)(mbtGai[0] * 256 + mbtGai[1]);
             }
             return mSjiscode;
         }
@@ -49,17 +49,17 @@ namespace TorleVio.Dev.Common
         /// <summary>
         /// レジストリから現在のEUDCからリンクされているフォントの情報を得ます。
         /// </summary>
-        public static string GetNowEudcFile(ref int oSubKesCount)
+        public static string GetNowEudcFile(ref int oValueCount)
         {
             // OpenSubKey returns null when the key is absent: no font is linked, so the count is 0
             // and the name null.
             RegistryKey rKey = Registry.CurrentUser.OpenSubKey(@"EUDC\932");
-            if (rKey == null) { oSubKesCount = 0; return null; }
+            if (rKey == null) { oValueCount = 0; return null; }
             // The out count is the number of values under the key, not the number of subkeys.
-            oSubKesCount = rKey.ValueCount;
-            string rOriginNaem = (string)rKey.GetValue("SystemDefaultEUDCFont");
+            oValueCount = rKey.ValueCount;
+            string rOriginName = (string)rKey.GetValue("SystemDefaultEUDCFont");
             rKey.Close();
-            return rOriginNaem;
+            return rOriginName;
         }
 
 
