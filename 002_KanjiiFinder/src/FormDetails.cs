@@ -695,10 +695,10 @@ namespace KanjiiFinder {
 		/// <param name="iWhere">glyphName の select where文</param>
 		/// <param name="iGlyphNames">対象のglyphName一覧</param>
 		/// <param name="iMode">動作モード</param>
-		/// <param name="iIsDatiil">詳細表示か</param>
-		private void showRefind(string iWhere, string[] iGlyphNames, MODE iMode, bool iIsDatiil) {
+		/// <param name="iIsDetail">詳細表示か</param>
+		private void showRefind(string iWhere, string[] iGlyphNames, MODE iMode, bool iIsDetail) {
 			// Either way the new window is modeless, so this form stays open alongside it.
-			if (iIsDatiil) {
+			if (iIsDetail) {
 				FormDetails dlg = new FormDetails(m_parent, m_mjSize, iGlyphNames, iMode);
 				dlg.Show();
 			} else {
